@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using FrimaEngine.Extension.Unity;
+using AllalorEngine.Extension.Unity;
 using UnityEngine;
 
 namespace DorreZo

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
-using FrimaEngine.Extension.Unity;
+using AllalorEngine.Extension.Unity;
 using UnityEngine;
 
 namespace DorreZo

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using AllalorEngine.Logging;
 
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Text;
-using FrimaEngine;
-using FrimaEngine.Logging;
-using FrimaEngine.UIExtensions;
+using AllalorEngine;
+using AllalorEngine.Logging;
+using AllalorEngine.UIExtensions;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -68,7 +68,7 @@ namespace DorreZo
         /// <summary>
         /// Static, so one logger is shared by every console instance.
         /// </summary>
-        private static FrimaEngine.Logging.TaggedLogger m_Logger = FrimaEngine.Logging.TaggedLogger.Get(typeof(IglooStatsConsole).ToString());
+        private static AllalorEngine.Logging.TaggedLogger m_Logger = AllalorEngine.Logging.TaggedLogger.Get(typeof(IglooStatsConsole).ToString());
 
         private RectTransform m_MainParent;
         private IglooStatsConsoleConfig.Config m_CurrentConfig;
@@ -128,7 +128,7 @@ namespace DorreZo
 
             // In release builds the whole object is destroyed unless the platform config asks to
             // show it.
-            if (FrimaEngine.Logging.Debug.isDebugBuild || m_CurrentConfig.m_ShowInRelease)
+            if (AllalorEngine.Logging.Debug.isDebugBuild || m_CurrentConfig.m_ShowInRelease)
             {
                 InitStatsConsole();
 

@@ -6,7 +6,6 @@ using AllalorEngine.Extension.Unity;
 using AllalorEngine.Logging;
 
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 

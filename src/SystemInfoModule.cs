@@ -8,7 +8,6 @@ using AllalorEngine.Extension.Dotnet;
 using AllalorEngine.Logging;
 
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 
