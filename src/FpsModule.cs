@@ -63,11 +63,7 @@ namespace DorreZo
         /// </summary>
         public override void Init()
         {
-            // Min and max are not set here; they start at zero until Reset runs, and with min at
-            // zero it never rises.
-            m_AverageFpsTotal = 0;
-            m_AverageFpsSamples = 0;
-            m_AverageFrameTime = 0;
+            Reset();
             m_UpdatedEveryFrames = true;
         }
 

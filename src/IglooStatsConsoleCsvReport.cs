@@ -116,9 +116,9 @@ namespace DorreZo {
                         }
                         m_ColumnHeaderDictionary[tmpKeyValuePair.Key] = tmpKeyValuePair.Value;
                     }
-                // Modules are reset after every snapshot, so averages and min/max cover only the
-                // interval since the last one.
-                tmpModule.Value.Reset();
+                // With aResetStats, averages and min/max then cover only the interval since this
+                // snapshot.
+                if (aResetStats) tmpModule.Value.Reset();
             }
 
             if (m_ColumnToAdd.Count > 0) {

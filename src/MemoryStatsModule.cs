@@ -67,7 +67,7 @@ namespace DorreZo {
         }
 
         public override void Init() {
-            m_AverageMemAlloc = 0;
+            Reset();
             // Must run each frame so the time counter below advances.
             m_UpdatedEveryFrames = true;
         }
@@ -119,8 +119,6 @@ namespace DorreZo {
         }
 
         private void ComputeMinMaxLine() {
-            // m_MinAlloc starts at 0 until the first Reset sets it to int.MaxValue, so before that
-            // the minimum stays 0.
             m_MinAlloc = Mathf.Min(m_MinAlloc, (int) m_MemAlloc);
             m_MaxAlloc = Mathf.Max(m_MaxAlloc, (int) m_MemAlloc);
             if (m_MemoryMinMax.m_ShowInfo) {
@@ -181,8 +179,8 @@ namespace DorreZo {
         }
 
         /// <summary>
-        /// Called by the CSV reporter after each snapshot; min goes to int.MaxValue so the next
-        /// sample becomes the new minimum.
+        /// Called by Init and by the CSV reporter after a snapshot that resets; min goes to
+        /// int.MaxValue so the next sample becomes the new minimum.
         /// </summary>
         public override void Reset() {
             m_AverageMemAllocSamples = 0;
