@@ -86,9 +86,9 @@ namespace DorreZo
             m_LastFramerate = m_FrameCounter / m_TimeCounter;
             m_InfoStrBuilder.Length = 0;
 
-            // The fps line runs before the average because the average adds up m_FrameTime, which
-            // ComputeFpsLine sets.
-            if (m_Fps.NeedTocompute())
+            // The fps line also runs for the average, and before it, because the average adds up
+            // m_FrameTime, which ComputeFpsLine sets.
+            if (m_Fps.NeedTocompute() || m_AverageFps.NeedTocompute())
             {
                 ComputeFpsLine();
             }

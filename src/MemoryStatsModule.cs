@@ -82,11 +82,10 @@ namespace DorreZo {
             }
 
             m_InfoStrBuilder.Length = 0;
-            if (m_MemoryAlloc.NeedTocompute()) ComputeMemAllocLine();
+            // Min/max and the average use m_MemAlloc, so the alloc line runs for them too.
+            if (m_MemoryAlloc.NeedTocompute() || m_MemoryMinMax.NeedTocompute() || m_AverageMemory.NeedTocompute()) ComputeMemAllocLine();
             if (m_MemoryTotal.NeedTocompute()) ComputeMemTotalLine();
             if (m_MonoMemoryAlloc.NeedTocompute()) ComputeMonoAllocLine();
-            // Uses m_MemAlloc from the alloc line; if that line is neither shown nor logged,
-            // min/max use a stale value.
             if (m_MemoryMinMax.NeedTocompute()) ComputeMinMaxLine();
             if (m_AverageMemory.NeedTocompute()) ComputeAverageMemLine();
             m_TimeCounter = 0;

@@ -181,6 +181,17 @@ namespace DorreZo.Tests {
         }
 
         [Fact]
+        public void FpsAverageKeepsItsFrameTimeWithTheFpsLineOff() {
+            FpsModule tmpFps = m_GameObject.AddComponent<FpsModule>();
+            tmpFps.m_Fps.m_ShowInfo = false;
+            m_GameObject.SendMessage("Awake");
+
+            Period(1f / 32);
+            Assert.DoesNotContain("Fps: ", Label());
+            Assert.Contains("FpsAvg: 32 [31.25 ms]", Label());
+        }
+
+        [Fact]
         public void MemoryModuleShowsAllocInThresholdColoursAndLogsItsLines() {
             MemoryStatsModule tmpMemory = m_GameObject.AddComponent<MemoryStatsModule>();
             tmpMemory.m_MemoryAlloc.m_LogToFile = tmpMemory.m_MemoryTotal.m_LogToFile = tmpMemory.m_MonoMemoryAlloc.m_LogToFile = true;
