@@ -200,7 +200,8 @@ namespace DorreZo {
         public bool m_ShowInfo = true;
 
         /// <summary>
-        /// A line whose values are neither shown nor logged is skipped and keeps its last values.
+        /// A line whose values are neither shown, logged nor used by another line is skipped and keeps
+        /// its last values.
         /// </summary>
         public bool NeedTocompute() {
             return m_ShowInfo || m_LogToFile;
