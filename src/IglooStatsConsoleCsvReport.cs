@@ -91,7 +91,7 @@ namespace DorreZo {
             // column names can be spliced onto the same row.
             tmpStringBuilder.AppendLine().AppendLine().AppendLine().Append("TAG;realtimeSinceStartup;StatsReset;");
             WriteToLogFile(tmpStringBuilder);
-            // Position just after the last header cell, where InserInfile splices new column
+            // Position just after the last header cell, where InsertInFile splices new column
             // names.
             m_ColumnHeaderIndexInFile = m_LogFilestream.Position;
         }
@@ -144,7 +144,7 @@ namespace DorreZo {
                 tmpStringBuilder.Append(m_ColumnToAdd[i]).Append(";");
             }
 
-            InserInfile(tmpStringBuilder);
+            InsertInFile(tmpStringBuilder);
 
             m_ColumnToAdd.Clear();
         }
@@ -172,7 +172,7 @@ namespace DorreZo {
         /// names are written, then the tail is written back. The whole tail is held in memory at
         /// once.
         /// </summary>
-        private void InserInfile(StringBuilder aStrBuilder) {
+        private void InsertInFile(StringBuilder aStrBuilder) {
             // Write to file
             byte[] info = new UTF8Encoding(true).GetBytes(aStrBuilder.ToString());
             byte[] remainingStream = new byte[m_LogFilestream.Length - m_ColumnHeaderIndexInFile];
