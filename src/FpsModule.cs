@@ -38,7 +38,7 @@ namespace DorreZo
         public float m_RefreshTime = 0.5f;
         private float m_FrameTime;
         private float m_AverageFpsTotal;
-        private float m_AverageFrameTime;
+        private float m_AverageFrameTimeTotal;
         private float m_AverageFpsSamples;
         private float m_CurrentAverageFps;
         private float m_CurrentAverageFrameTime;
@@ -149,10 +149,10 @@ namespace DorreZo
             // sample whatever its length.
             m_AverageFpsSamples++;
             m_AverageFpsTotal += m_LastFramerate;
-            m_AverageFrameTime += m_FrameTime;
+            m_AverageFrameTimeTotal += m_FrameTime;
 
             m_CurrentAverageFps = m_AverageFpsSamples == 0 ? 0 : m_AverageFpsTotal / m_AverageFpsSamples;
-            m_CurrentAverageFrameTime = m_AverageFpsSamples == 0 ? 0 : m_AverageFrameTime / m_AverageFpsSamples;
+            m_CurrentAverageFrameTime = m_AverageFpsSamples == 0 ? 0 : m_AverageFrameTimeTotal / m_AverageFpsSamples;
 
             if (m_AverageFps.m_ShowInfo)
             {
@@ -222,7 +222,7 @@ namespace DorreZo
         {
             m_AverageFpsSamples = 0;
             m_AverageFpsTotal = 0;
-            m_AverageFrameTime = 0;
+            m_AverageFrameTimeTotal = 0;
             // Min starts at float.MaxValue so the first period sets it; until then the min line
             // would show the cast of MaxValue.
             m_MinFps = float.MaxValue;
