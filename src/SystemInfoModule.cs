@@ -143,9 +143,9 @@ namespace DorreZo {
 
         public static void ComputeRamLine(StringBuilder aStrBuilder) {
             // Omitted entirely when the platform reports no size, unlike VRAM which prints N/A.
-            int tmpVRam = SystemInfo.systemMemorySize;
-            if (tmpVRam > 0) {
-                aStrBuilder.Append("RAM: ").Append(tmpVRam).AppendLine(" MB");
+            int tmpRam = SystemInfo.systemMemorySize;
+            if (tmpRam > 0) {
+                aStrBuilder.Append("RAM: ").Append(tmpRam).AppendLine(" MB");
             }
         }
 
