@@ -128,10 +128,10 @@ namespace DorreZo {
 
         private void ComputeAverageMemLine() {
             m_AverageMemAllocSamples++;
-            m_AverageMemAllocTotal += (m_MemAlloc);
+            m_AverageMemAllocTotal += m_MemAlloc;
             // Integer average over refreshes since the last Reset, e.g. samples 100, 101, 103 give
             // 304 / 3 = 101. Samples was just incremented, so the zero branch never runs.
-            m_AverageMemAlloc = (m_AverageMemAllocSamples == 0) ? 0 : (m_AverageMemAllocTotal) / m_AverageMemAllocSamples;
+            m_AverageMemAlloc = (m_AverageMemAllocSamples == 0) ? 0 : m_AverageMemAllocTotal / m_AverageMemAllocSamples;
 
             if (m_AverageMemory.m_ShowInfo) {
                 m_InfoStrBuilder.AppendFormat(COLORED_LINE_START, m_MemNormalColor.ToColorTagExt());
